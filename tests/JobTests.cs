@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Remoting;
+using System.Threading.Tasks;
 using MyRemoteObject;
 using Xunit;
 
@@ -23,35 +24,57 @@ public class JobTests
         return Process.Start(info);
     }
 
-    static Process StartServer()
+    // A program that doesn't print or end in time fails the test, and can't hang the run.
+    static string ReadLine(Process process)
     {
-        Process server = Start("002_part/bin/Debug", "ConsoleServer.exe");
-        Assert.Equal("Hit <enter> to exit server...", server.StandardOutput.ReadLine());
-        return server;
+        Task<string> line = process.StandardOutput.ReadLineAsync();
+        return line.Wait(10000) ? line.Result : null;
     }
 
-    static void Stop(Process server)
+    static bool Ends(Process process)
     {
-        server.StandardInput.WriteLine();
-        Assert.True(server.WaitForExit(10000));
-        Assert.Equal(0, server.ExitCode);
+        if (process.WaitForExit(10000))
+            return true;
+        process.Kill();
+        return false;
+    }
+
+    // Runs job against a server started as a user starts it, then stops the server with Enter.
+    static void WithServer(Action<Process> job)
+    {
+        Process server = Start("002_part/bin/Debug", "ConsoleServer.exe");
+        try
+        {
+            Assert.Equal("Hit <enter> to exit server...", ReadLine(server));
+            job(server);
+            server.StandardInput.WriteLine();
+            Assert.True(Ends(server));
+            Assert.Equal(0, server.ExitCode);
+        }
+        finally
+        {
+            if (!server.HasExited)
+                server.Kill();
+        }
     }
 
     static string RunClient(string input)
     {
-        Process server = StartServer();
-        Process client = Start("001_ConsoleClient/bin/Debug", "ConsoleClient.exe");
-        client.StandardInput.Write(input);
-        string output = client.StandardOutput.ReadToEnd();
-        Assert.True(client.WaitForExit(10000));
-        Stop(server);
+        string output = null;
+        WithServer(server =>
+        {
+            Process client = Start("001_ConsoleClient/bin/Debug", "ConsoleClient.exe");
+            client.StandardInput.Write(input);
+            Assert.True(Ends(client));
+            output = client.StandardOutput.ReadToEnd();
+        });
         return output;
     }
 
     [Fact]
     public void ServerWaitsAndExitsOnEnter()
     {
-        Stop(StartServer());
+        WithServer(server => { });
     }
 
     [Fact]
@@ -59,8 +82,8 @@ public class JobTests
     {
         Process server = Start("", "002_part/bin/Debug/ConsoleServer.exe");
         server.StandardInput.WriteLine();
+        Assert.True(Ends(server));
         Assert.Contains("ConsoleServer.exe.config' could not be loaded", server.StandardOutput.ReadToEnd());
-        Assert.True(server.WaitForExit(10000));
         Assert.Equal(1, server.ExitCode);
     }
 
@@ -84,15 +107,16 @@ public class JobTests
     [Fact]
     public void OneWayReturnsBeforeServerPrints()
     {
-        Process server = StartServer();
-        RemotingConfiguration.Configure(Path.Combine(Root, "001_ConsoleClient/ConsoleClient.exe.config"), false);
-        var obj = (RemoteObject) Activator.GetObject(typeof(RemoteObject),
-            "ws://localhost/WebServiceListener/Listener.asmx; msmq://./reqchannel/endpoint");
-        var watch = Stopwatch.StartNew();
-        obj.OneWay("ping", 2000);
-        Assert.True(watch.ElapsedMilliseconds < 2000);
-        Assert.Equal("RemoteObject.OneWay(ping)", server.StandardOutput.ReadLine());
-        Assert.True(watch.ElapsedMilliseconds >= 2000);
-        Stop(server);
+        WithServer(server =>
+        {
+            RemotingConfiguration.Configure(Path.Combine(Root, "001_ConsoleClient/ConsoleClient.exe.config"), false);
+            var obj = (RemoteObject) Activator.GetObject(typeof(RemoteObject),
+                "ws://localhost/WebServiceListener/Listener.asmx; msmq://./reqchannel/endpoint");
+            var watch = Stopwatch.StartNew();
+            obj.OneWay("ping", 2000);
+            Assert.True(watch.ElapsedMilliseconds < 2000);
+            Assert.Equal("RemoteObject.OneWay(ping)", ReadLine(server));
+            Assert.True(watch.ElapsedMilliseconds >= 2000);
+        });
     }
 }
