@@ -99,6 +99,12 @@ public class JobTests
     }
 
     [Fact]
+    public void ClientKeepsWholeLastName()
+    {
+        Assert.Contains("CallContext: MyRemoteObject.User, ANN, Lee Smith\n", RunClient("Ann  Lee Smith\nhello\nthrow\n\n"));
+    }
+
+    [Fact]
     public void ClientPrintsServerException()
     {
         Assert.EndsWith("Hi Bob, this is an Exception test\n", RunClient("Bob Smith\nthrow\n\n"));

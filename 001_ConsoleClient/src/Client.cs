@@ -27,7 +27,8 @@ namespace ConsoleClient {
 				// for callback...
 				Console.Write("Type your name: ");
 				string name = Console.ReadLine();
-				string[] names = name.Split(' ');
+				string[] names = name.Split(new char[] {' '}, 2,
+					StringSplitOptions.RemoveEmptyEntries);
 				User user = new User();
 				user.firstname = names.Length > 0 ? names[0] : "";
 				user.lastname = names.Length == 2 ? names[1] : "";
