@@ -42,7 +42,7 @@ public class JobTests
     // Runs job against a server started as a user starts it, then stops the server with Enter.
     static void WithServer(Action<Process> job)
     {
-        Process server = Start("002_part/bin/Debug", "ConsoleServer.exe");
+        Process server = Start("ConsoleServer/bin/Debug", "ConsoleServer.exe");
         try
         {
             Assert.Equal("Hit <enter> to exit server...", ReadLine(server));
@@ -63,7 +63,7 @@ public class JobTests
         string output = null;
         WithServer(server =>
         {
-            Process client = Start("001_ConsoleClient/bin/Debug", "ConsoleClient.exe");
+            Process client = Start("ConsoleClient/bin/Debug", "ConsoleClient.exe");
             client.StandardInput.Write(input);
             Assert.True(Ends(client));
             output = client.StandardOutput.ReadToEnd();
@@ -80,7 +80,7 @@ public class JobTests
     [Fact]
     public void ServerWithoutConfigSaysWhyAndExitsWithOne()
     {
-        Process server = Start("", "002_part/bin/Debug/ConsoleServer.exe");
+        Process server = Start("", "ConsoleServer/bin/Debug/ConsoleServer.exe");
         server.StandardInput.WriteLine();
         Assert.True(Ends(server));
         Assert.Contains("ConsoleServer.exe.config' could not be loaded", server.StandardOutput.ReadToEnd());
@@ -115,7 +115,7 @@ public class JobTests
     {
         WithServer(server =>
         {
-            RemotingConfiguration.Configure(Path.Combine(Root, "001_ConsoleClient/ConsoleClient.exe.config"), false);
+            RemotingConfiguration.Configure(Path.Combine(Root, "ConsoleClient/ConsoleClient.exe.config"), false);
             var obj = (RemoteObject) Activator.GetObject(typeof(RemoteObject),
                 "ws://localhost/WebServiceListener/Listener.asmx; msmq://./reqchannel/endpoint");
             var watch = Stopwatch.StartNew();
