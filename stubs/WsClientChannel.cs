@@ -10,6 +10,8 @@ namespace MsmqChannel
 {
     public class WsClientChannel : IpcClientChannel, IChannelSender
     {
+        const string QueuePrefix = "msmq://./";
+
         public WsClientChannel(IDictionary properties, IClientChannelSinkProvider sinkProvider)
             : base(properties, sinkProvider)
         {
@@ -18,10 +20,10 @@ namespace MsmqChannel
         IMessageSink IChannelSender.CreateMessageSink(string url, object remoteChannelData, out string objectURI)
         {
             objectURI = null;
-            int queue = url == null || !url.StartsWith("ws://") ? -1 : url.IndexOf("msmq://./");
+            int queue = url == null || !url.StartsWith("ws://") ? -1 : url.IndexOf(QueuePrefix);
             if (queue < 0)
                 return null;
-            IMessageSink next = CreateMessageSink("ipc://" + url.Substring(queue + 9), remoteChannelData, out objectURI);
+            IMessageSink next = CreateMessageSink("ipc://" + url.Substring(queue + QueuePrefix.Length), remoteChannelData, out objectURI);
             return next == null ? null : new ObjectUriSink(next, objectURI);
         }
 
